@@ -55,7 +55,7 @@ public class LockScript : MonoBehaviour {
 			if(PlayerPrefs.GetInt("mute") == 1) {
 				audio.PlayOneShot(audioClick);
 			}
-			tk2dBtnOK.spriteId = sprite.GetSpriteIdByName ("start_btn_normal");
+			tk2dBtnOK.spriteId = sprite.GetSpriteIdByName ("start_btn_press");
 		}
 	}
 
@@ -65,7 +65,7 @@ public class LockScript : MonoBehaviour {
 
 	public void On_TouchUp(Gesture gesture){
 		if (gesture.pickObject == buttonOk) {
-			tk2dBtnOK.spriteId = sprite.GetSpriteIdByName ("start_btn_press");
+			tk2dBtnOK.spriteId = sprite.GetSpriteIdByName ("start_btn_normal");
 			StartCoroutine(DoMoveBegin());
 		}
 	}
