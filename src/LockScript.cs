@@ -10,11 +10,12 @@ public class LockScript : MonoBehaviour {
 	/// <summary>
 	/// Ratio of the screen to a 640x1136 layout, e.g. a 1280x2272 screen gives (2, 2).
 	/// </summary>
-	private Vector2 scale = new Vector2 (Screen.width / 640f,Screen.height / 1136f);
+	private Vector2 scale;
 	public AudioClip audioClick;
 
 	// Use this for initialization
 	void Awake () {
+		scale = new Vector2 (Screen.width / 640f,Screen.height / 1136f);
 		sprite = this.GetComponent<tk2dSprite>();
 		textOk.GetComponent<MeshRenderer> ().sortingLayerName = "New Layer 3";
 		textOk.GetComponent<MeshRenderer> ().sortingOrder = 3;

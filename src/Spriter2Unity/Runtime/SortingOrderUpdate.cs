@@ -21,8 +21,8 @@ namespace Spriter2Unity.Runtime
             cachedRenderer = renderer;
             if (!cachedRenderer)
             {
-                // Removes this component when there is no renderer, so Update never sees a missing
-                // renderer.
+                // Removes this component when there is no renderer; the editor refuses Destroy, so
+                // Update checks the renderer too.
                 Destroy(this);
             }
         }
@@ -30,7 +30,10 @@ namespace Spriter2Unity.Runtime
         // Update is called once per frame
         void Update()
         {
-            cachedRenderer.sortingOrder = (int)SortingOrder;
+            if (cachedRenderer)
+            {
+                cachedRenderer.sortingOrder = (int)SortingOrder;
+            }
         }
     }
 }
