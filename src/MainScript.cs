@@ -34,8 +34,8 @@ public class MainScript : MonoBehaviour {
 	private int[,] arrayBox;
 	private Vector3 touchBegin;
 	private Vector3 touchEnd;
-	private float touchLenghtX;
-	private float touchLenghtY;
+	private float touchLengthX;
+	private float touchLengthY;
 	public static List<GameObject> listCircleBlue;
 	private List<GameObject> listBoxGray;
 	private List<Vector2> listPositionWin;
@@ -55,7 +55,7 @@ public class MainScript : MonoBehaviour {
 	private int state;
 	private GameObject boxRed;
 	private GameObject boxYellow;
-	private List<GameObject> listArow;
+	private List<GameObject> listArrow;
 	public AudioClip audioClick;
 	public AudioClip audioNextLevel;
 	public AudioClip am1;
@@ -81,7 +81,7 @@ public class MainScript : MonoBehaviour {
 		sizeBox = gameObject.renderer.bounds.size.x / 3;
 		listCircleBlue = new List<GameObject>();
 		listBoxGray = new List<GameObject>();
-		listArow = new List<GameObject>();
+		listArrow = new List<GameObject>();
 		listMove = new List<int>();
 		listPositionWin = new List<Vector2>();
 		speedMove = 0.08f;
@@ -156,15 +156,15 @@ public class MainScript : MonoBehaviour {
 	public void On_TouchUp(Gesture gesture) {
 		if (!isMove) {
 			listMove.Clear();
-			touchLenghtX = touchEnd.x - touchBegin.x;
-			touchLenghtY = touchEnd.y - touchBegin.y;
+			touchLengthX = touchEnd.x - touchBegin.x;
+			touchLengthY = touchEnd.y - touchBegin.y;
 
 			if (touchBegin.y < transform.position.y + y0 * scale.y) {
 				if (touchBegin.y > transform.position.y - y0 * scale.y) {
 					float moveTo;
 
-					if (Mathf.Abs(touchLenghtX) > Mathf.Abs(touchLenghtY)) {
-						if (touchLenghtX > 0) {
+					if (Mathf.Abs(touchLengthX) > Mathf.Abs(touchLengthY)) {
+						if (touchLengthX > 0) {
 							// Direction codes used by CheckCanMove, CheckAreaCanMove and DoMove: 1
 							// right, 2 left, 3 up, 4 down.
 							direction = 1;
@@ -204,8 +204,8 @@ public class MainScript : MonoBehaviour {
 								StartCoroutine(DoMove(listCircleBlue[listMove[i]], moveTo, true));
 							}
 						}
-					} else if (Mathf.Abs(touchLenghtX) < Mathf.Abs(touchLenghtY)) {
-						if (touchLenghtY > 0) {
+					} else if (Mathf.Abs(touchLengthX) < Mathf.Abs(touchLengthY)) {
+						if (touchLengthY > 0) {
 							direction = 3;
 
 							for (int i = 0; i < listCircleBlue.Count; i++) {
@@ -363,14 +363,14 @@ public class MainScript : MonoBehaviour {
 								GameObject arrow1 = Instantiate(arrow, circle.transform.position, Quaternion.identity) as GameObject;
 								arrow1.transform.parent = circle.transform;
 								arrow1.transform.localScale = new Vector2(0.2f, 0.2f);
-								listArow.Add(arrow1);
+								listArrow.Add(arrow1);
 							} else if (level == 1) {
 								if (i == 0 || i == 2) {
 									GameObject arrow1 = Instantiate(arrow, circle.transform.position, Quaternion.identity) as GameObject;
 									arrow1.transform.Rotate(0, 0, -90);
 									arrow1.transform.parent = circle.transform;
 									arrow1.transform.localScale = new Vector2(0.2f, 0.2f);
-									listArow.Add(arrow1);
+									listArrow.Add(arrow1);
 								}
 							}
 						}
@@ -598,11 +598,11 @@ public class MainScript : MonoBehaviour {
 
 			if (CheckWin()) {
 				if (state == 1 && level < 2) {
-					foreach (GameObject arrowGame in listArow) {
+					foreach (GameObject arrowGame in listArrow) {
 						Destroy(arrowGame);
 					}
 
-					listArow.Clear();
+					listArrow.Clear();
 				}
 
 				GameWinner();
