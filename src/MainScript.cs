@@ -6,7 +6,7 @@ using DG.Tweening;
 /// <summary>
 /// Scene controller for one puzzle level: builds the grid from the map, moves every piece one cell
 /// per swipe, counts moves and shows the win or lock panel. Statics circleRed, circleYellow,
-/// listCircleBlue and level are shared across scene reloads; level is what Start reads, so it must
+/// listCircle and level are shared across scene reloads; level is what Start reads, so it must
 /// be set before this scene loads.
 /// </summary>
 public class MainScript : MonoBehaviour {
@@ -36,7 +36,7 @@ public class MainScript : MonoBehaviour {
 	private Vector3 touchEnd;
 	private float touchLengthX;
 	private float touchLengthY;
-	public static List<GameObject> listCircleBlue;
+	public static List<GameObject> listCircle;
 	private List<GameObject> listBoxGray;
 	private List<Vector2> listPositionWin;
 	private List<int> listMove;
@@ -79,7 +79,7 @@ public class MainScript : MonoBehaviour {
 		y0 = gameObject.renderer.bounds.size.y / 2;
 		// The board is three cells wide, so a cell is a third of the renderer width.
 		sizeBox = gameObject.renderer.bounds.size.x / 3;
-		listCircleBlue = new List<GameObject>();
+		listCircle = new List<GameObject>();
 		listBoxGray = new List<GameObject>();
 		listArrow = new List<GameObject>();
 		listMove = new List<int>();
@@ -172,72 +172,72 @@ public class MainScript : MonoBehaviour {
 							// All pieces are tested against their current positions before any
 							// move starts, so the checks see the board as it was before this
 							// swipe. Pieces that cannot move get a short shake instead.
-							for (int i = 0; i < listCircleBlue.Count; i++) {
-								moveTo = listCircleBlue[i].transform.position.x + sizeBox * scale.x;
+							for (int i = 0; i < listCircle.Count; i++) {
+								moveTo = listCircle[i].transform.position.x + sizeBox * scale.x;
 
-								if (CheckCanMove(listCircleBlue[i], moveTo, direction)) {
+								if (CheckCanMove(listCircle[i], moveTo, direction)) {
 									listMove.Add(i);
 								} else {
-									StartCoroutine(DoPunch2(listCircleBlue[i], true));
+									StartCoroutine(DoPunch2(listCircle[i], true));
 								}
 							}
 
 							for (int i = 0; i < listMove.Count; i++) {
-								moveTo = listCircleBlue[listMove[i]].transform.position.x + sizeBox * scale.x;
-								StartCoroutine(DoMove(listCircleBlue[listMove[i]], moveTo, true));
+								moveTo = listCircle[listMove[i]].transform.position.x + sizeBox * scale.x;
+								StartCoroutine(DoMove(listCircle[listMove[i]], moveTo, true));
 							}
 						} else {
 							direction = 2;
 
-							for (int i = 0; i < listCircleBlue.Count; i++) {
-								moveTo = listCircleBlue[i].transform.position.x - sizeBox * scale.x;
+							for (int i = 0; i < listCircle.Count; i++) {
+								moveTo = listCircle[i].transform.position.x - sizeBox * scale.x;
 
-								if (CheckCanMove(listCircleBlue[i], moveTo, direction)) {
+								if (CheckCanMove(listCircle[i], moveTo, direction)) {
 									listMove.Add(i);
 								} else {
-									StartCoroutine(DoPunch2(listCircleBlue[i], true));
+									StartCoroutine(DoPunch2(listCircle[i], true));
 								}
 							}
 
 							for (int i = 0; i < listMove.Count; i++) {
-								moveTo = listCircleBlue[listMove[i]].transform.position.x - sizeBox * scale.x;
-								StartCoroutine(DoMove(listCircleBlue[listMove[i]], moveTo, true));
+								moveTo = listCircle[listMove[i]].transform.position.x - sizeBox * scale.x;
+								StartCoroutine(DoMove(listCircle[listMove[i]], moveTo, true));
 							}
 						}
 					} else if (Mathf.Abs(touchLengthX) < Mathf.Abs(touchLengthY)) {
 						if (touchLengthY > 0) {
 							direction = 3;
 
-							for (int i = 0; i < listCircleBlue.Count; i++) {
-								moveTo = listCircleBlue[i].transform.position.y + sizeBox * scale.y;
+							for (int i = 0; i < listCircle.Count; i++) {
+								moveTo = listCircle[i].transform.position.y + sizeBox * scale.y;
 
-								if (CheckCanMove(listCircleBlue[i], moveTo, direction)) {
+								if (CheckCanMove(listCircle[i], moveTo, direction)) {
 									listMove.Add(i);
 								} else {
-									StartCoroutine(DoPunch2(listCircleBlue[i], false));
+									StartCoroutine(DoPunch2(listCircle[i], false));
 								}
 							}
 
 							for (int i = 0; i < listMove.Count; i++) {
-								moveTo = listCircleBlue[listMove[i]].transform.position.y + sizeBox * scale.y;
-								StartCoroutine(DoMove(listCircleBlue[listMove[i]], moveTo, false));
+								moveTo = listCircle[listMove[i]].transform.position.y + sizeBox * scale.y;
+								StartCoroutine(DoMove(listCircle[listMove[i]], moveTo, false));
 							}
 						} else {
 							direction = 4;
 
-							for (int i = 0; i < listCircleBlue.Count; i++) {
-								moveTo = listCircleBlue[i].transform.position.y - sizeBox * scale.y;
+							for (int i = 0; i < listCircle.Count; i++) {
+								moveTo = listCircle[i].transform.position.y - sizeBox * scale.y;
 
-								if (CheckCanMove(listCircleBlue[i], moveTo, direction)) {
+								if (CheckCanMove(listCircle[i], moveTo, direction)) {
 									listMove.Add(i);
 								} else {
-									StartCoroutine(DoPunch2(listCircleBlue[i], false));
+									StartCoroutine(DoPunch2(listCircle[i], false));
 								}
 							}
 
 							for (int i = 0; i < listMove.Count; i++) {
-								moveTo = listCircleBlue[listMove[i]].transform.position.y - sizeBox * scale.y;
-								StartCoroutine(DoMove(listCircleBlue[listMove[i]], moveTo, false));
+								moveTo = listCircle[listMove[i]].transform.position.y - sizeBox * scale.y;
+								StartCoroutine(DoMove(listCircle[listMove[i]], moveTo, false));
 							}
 						}
 					}
@@ -356,7 +356,7 @@ public class MainScript : MonoBehaviour {
 						StartCoroutine(DoMoveBegin(circle, pos.x * scale.x, true));
  						circle.transform.parent = gameObject.transform;
  						circle.transform.localScale = new Vector2(5f, 5f);
-						listCircleBlue.Add(circle);
+						listCircle.Add(circle);
 
 						if (state == 1) {
 							if (level == 0) {
@@ -379,13 +379,13 @@ public class MainScript : MonoBehaviour {
 						StartCoroutine(DoMoveBegin(circleRed, pos.x * scale.x, true));
 						circleRed.transform.parent = gameObject.transform;
  						circleRed.transform.localScale = new Vector2(5f, 5f);
-						listCircleBlue.Add(circleRed);
+						listCircle.Add(circleRed);
  					} else if (arrayBox[i, j] == 3) {
 						circleYellow = Instantiate(circleYellowPrefab, new Vector2(-60, pos.y), Quaternion.identity) as GameObject;
 						StartCoroutine(DoMoveBegin(circleYellow, pos.x * scale.x, true));
 						circleYellow.transform.parent = gameObject.transform;
  						circleYellow.transform.localScale = new Vector2(5f, 5f);
-						listCircleBlue.Add(circleYellow);
+						listCircle.Add(circleYellow);
 					} else if (arrayBox[i, j] == 4) {
 						GameObject box = Instantiate(boxBluePrefab, pos, Quaternion.identity) as GameObject;
 						box.transform.parent = gameObject.transform;
@@ -411,7 +411,7 @@ public class MainScript : MonoBehaviour {
 						StartCoroutine(DoMoveBegin(circle, pos.x * scale.x, true));
 						circle.transform.parent = gameObject.transform;
  						circle.transform.localScale = new Vector2(5f, 5f);
-						listCircleBlue.Add(circle);
+						listCircle.Add(circle);
 					} else if (arrayBox[i, j] == 8) {
 						GameObject box = Instantiate(boxBluePrefab, pos, Quaternion.identity) as GameObject;
 						box.transform.parent = gameObject.transform;
@@ -422,7 +422,7 @@ public class MainScript : MonoBehaviour {
 						StartCoroutine(DoMoveBegin(circleRed, pos.x * scale.x, true));
 						circleRed.transform.parent = gameObject.transform;
  						circleRed.transform.localScale = new Vector2(5f, 5f);
-						listCircleBlue.Add(circleRed);
+						listCircle.Add(circleRed);
 					} else if (arrayBox[i, j] == 9) {
 						GameObject box = Instantiate(boxBluePrefab, pos, Quaternion.identity) as GameObject;
 						box.transform.parent = gameObject.transform;
@@ -433,7 +433,7 @@ public class MainScript : MonoBehaviour {
 						StartCoroutine(DoMoveBegin(circleYellow, pos.x * scale.x, true));
 						circleYellow.transform.parent = gameObject.transform;
  						circleYellow.transform.localScale = new Vector2(5f, 5f);
-						listCircleBlue.Add(circleYellow);
+						listCircle.Add(circleYellow);
 					} else if (arrayBox[i, j] == 10) {
 						boxRed = Instantiate(boxRedPrefab, pos, Quaternion.identity) as GameObject;
 						boxRed.transform.parent = gameObject.transform;
@@ -444,7 +444,7 @@ public class MainScript : MonoBehaviour {
 						StartCoroutine(DoMoveBegin(circle, pos.x * scale.x, true));
 						circle.transform.parent = gameObject.transform;
  						circle.transform.localScale = new Vector2(5f, 5f);
-						listCircleBlue.Add(circle);
+						listCircle.Add(circle);
 					} else if (arrayBox[i, j] == 11) {
 						boxRed = Instantiate(boxRedPrefab, pos, Quaternion.identity) as GameObject;
 						boxRed.transform.parent = gameObject.transform;
@@ -455,7 +455,7 @@ public class MainScript : MonoBehaviour {
 						StartCoroutine(DoMoveBegin(circleRed, pos.x * scale.x, true));
 						circleRed.transform.parent = gameObject.transform;
  						circleRed.transform.localScale = new Vector2(5f, 5f);
-						listCircleBlue.Add(circleRed);
+						listCircle.Add(circleRed);
 					} else if (arrayBox[i, j] == 12) {
 						boxRed = Instantiate(boxRedPrefab, pos, Quaternion.identity) as GameObject;
 						boxRed.transform.parent = gameObject.transform;
@@ -466,7 +466,7 @@ public class MainScript : MonoBehaviour {
 						StartCoroutine(DoMoveBegin(circleYellow, pos.x * scale.x, true));
 						circleYellow.transform.parent = gameObject.transform;
  						circleYellow.transform.localScale = new Vector2(5f, 5f);
-						listCircleBlue.Add(circleYellow);
+						listCircle.Add(circleYellow);
 					} else if (arrayBox[i, j] == 13) {
 						boxYellow = Instantiate(boxYellowPrefab, pos, Quaternion.identity) as GameObject;
 						boxYellow.transform.parent = gameObject.transform;
@@ -477,7 +477,7 @@ public class MainScript : MonoBehaviour {
 						StartCoroutine(DoMoveBegin(circle, pos.x * scale.x, true));
 						circle.transform.parent = gameObject.transform;
  						circle.transform.localScale = new Vector2(5f, 5f);
-						listCircleBlue.Add(circle);
+						listCircle.Add(circle);
 					} else if (arrayBox[i, j] == 14) {
 						boxYellow = Instantiate(boxYellowPrefab, pos, Quaternion.identity) as GameObject;
 						boxYellow.transform.parent = gameObject.transform;
@@ -488,7 +488,7 @@ public class MainScript : MonoBehaviour {
 						StartCoroutine(DoMoveBegin(circleRed, pos.x * scale.x, true));
 						circleRed.transform.parent = gameObject.transform;
  						circleRed.transform.localScale = new Vector2(5f, 5f);
-						listCircleBlue.Add(circleRed);
+						listCircle.Add(circleRed);
 					} else if (arrayBox[i, j] == 15) {
 						boxYellow = Instantiate(boxYellowPrefab, pos, Quaternion.identity) as GameObject;
 						boxYellow.transform.parent = gameObject.transform;
@@ -499,7 +499,7 @@ public class MainScript : MonoBehaviour {
 						StartCoroutine(DoMoveBegin(circleYellow, pos.x * scale.x, true));
 						circleYellow.transform.parent = gameObject.transform;
  						circleYellow.transform.localScale = new Vector2(5f, 5f);
-						listCircleBlue.Add(circleYellow);
+						listCircle.Add(circleYellow);
 					}
 				}
 			}
@@ -683,34 +683,34 @@ public class MainScript : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Same test as NextIsBoxGray but against the pieces list. Red and yellow pieces are in
-	/// listCircleBlue too, so they block like blue ones. The moving piece itself is in the list,
+	/// Same test as NextIsBoxGray but against listCircle, which holds the red and yellow pieces
+	/// as well as the blue ones, so all of them block. The moving piece itself is in the list,
 	/// but its own cell never matches moveTo one cell away.
 	/// </summary>
-	public bool NextIsCircleBlue(GameObject box, float moveTo, int direction) {
-		int checkNextIsBoxGray = 0;
+	public bool NextIsCircle(GameObject box, float moveTo, int direction) {
+		int checkNextIsCircle = 0;
 
 		if (direction == 1 || direction == 2) {
-			for (int i = 0; i < listCircleBlue.Count; i++) {
-				if ((int)(moveTo - listCircleBlue[i].transform.position.x) == 0) {
-					if ((int)(box.transform.position.y - listCircleBlue[i].transform.position.y) == 0) {
-						checkNextIsBoxGray += 1;
+			for (int i = 0; i < listCircle.Count; i++) {
+				if ((int)(moveTo - listCircle[i].transform.position.x) == 0) {
+					if ((int)(box.transform.position.y - listCircle[i].transform.position.y) == 0) {
+						checkNextIsCircle += 1;
 						break;
 					}
 				}
 			}
 		} else if (direction == 3 || direction == 4) {
-			for (int i = 0; i < listCircleBlue.Count; i++) {
-				if ((int)(moveTo - listCircleBlue[i].transform.position.y) == 0) {
-					if ((int)(box.transform.position.x - listCircleBlue[i].transform.position.x) == 0) {
-						checkNextIsBoxGray += 1;
+			for (int i = 0; i < listCircle.Count; i++) {
+				if ((int)(moveTo - listCircle[i].transform.position.y) == 0) {
+					if ((int)(box.transform.position.x - listCircle[i].transform.position.x) == 0) {
+						checkNextIsCircle += 1;
 						break;
 					}
 				}
 			}
 		}
 		
-		if (checkNextIsBoxGray != 0) {
+		if (checkNextIsCircle != 0) {
 			return true;
 		}
 		
@@ -729,26 +729,26 @@ public class MainScript : MonoBehaviour {
 				return false;
 			} else {
 				if (!NextIsBoxGray(box, moveTo, direction)) {
-					if (!NextIsCircleBlue(box, moveTo, direction)) {
+					if (!NextIsCircle(box, moveTo, direction)) {
 						if (CheckAreaCanMove(box, moveTo, direction)) {
 							return true;
 						} else {
 							return false;
 						}
 					} else {
-						if (NextIsCircleBlue(box, moveTo, direction)) {
+						if (NextIsCircle(box, moveTo, direction)) {
 							if (NextIsBoxGray(box, moveTo + sizeBox * scale.x, direction)) {
 								return false;
 							} else {
 								if (!NextIsBoxGray(box, moveTo + sizeBox * scale.x, direction)) {
-									if (!NextIsCircleBlue(box, moveTo + sizeBox * scale.x, direction)) {
+									if (!NextIsCircle(box, moveTo + sizeBox * scale.x, direction)) {
 										if (CheckAreaCanMove(box, moveTo + sizeBox * scale.x, direction)) {
 											return true;
 										} else {
 											return false;
 										}
 									} else {
-										if (NextIsCircleBlue(box, moveTo + sizeBox * scale.x, direction)) {
+										if (NextIsCircle(box, moveTo + sizeBox * scale.x, direction)) {
 											return false;
 										}
 									}
@@ -763,26 +763,26 @@ public class MainScript : MonoBehaviour {
 				return false;
 			} else {
 				if (!NextIsBoxGray(box, moveTo, direction)) {
-					if (!NextIsCircleBlue(box, moveTo, direction)) {
+					if (!NextIsCircle(box, moveTo, direction)) {
 						if (CheckAreaCanMove(box, moveTo, direction)) {
 							return true;
 						} else {
 							return false;
 						}
 					} else {
-						if (NextIsCircleBlue(box, moveTo, direction)) {
+						if (NextIsCircle(box, moveTo, direction)) {
 							if (NextIsBoxGray(box, moveTo - sizeBox * scale.x, direction)) {
 								return false;
 							} else {
 								if (!NextIsBoxGray(box, moveTo - sizeBox * scale.x, direction)) {
-									if (!NextIsCircleBlue(box, moveTo - sizeBox * scale.x, direction)) {
+									if (!NextIsCircle(box, moveTo - sizeBox * scale.x, direction)) {
 										if (CheckAreaCanMove(box, moveTo - sizeBox * scale.x, direction)) {
 											return true;
 										} else {
 											return false;
 										}
 									} else {
-										if (NextIsCircleBlue(box, moveTo - sizeBox * scale.x, direction)) {
+										if (NextIsCircle(box, moveTo - sizeBox * scale.x, direction)) {
 											return false;
 										}
 									}
@@ -797,26 +797,26 @@ public class MainScript : MonoBehaviour {
 				return false;
 			} else {
 				if (!NextIsBoxGray(box, moveTo, direction)) {
-					if (!NextIsCircleBlue(box, moveTo, direction)) {
+					if (!NextIsCircle(box, moveTo, direction)) {
 						if (CheckAreaCanMove(box, moveTo, direction)) {
 							return true;
 						} else {
 							return false;
 						}
 					} else {
-						if (NextIsCircleBlue(box, moveTo, direction)) {
+						if (NextIsCircle(box, moveTo, direction)) {
 							if (NextIsBoxGray(box, moveTo + sizeBox * scale.y, direction)) {
 								return false;
 							} else {
 								if (!NextIsBoxGray(box, moveTo + sizeBox * scale.y, direction)) {
-									if (!NextIsCircleBlue(box, moveTo + sizeBox * scale.y, direction)) {
+									if (!NextIsCircle(box, moveTo + sizeBox * scale.y, direction)) {
 										if (CheckAreaCanMove(box, moveTo + sizeBox * scale.y, direction)) {
 											return true;
 										} else {
 											return false;
 										}
 									} else {
-										if (NextIsCircleBlue(box, moveTo + sizeBox * scale.y, direction)) {
+										if (NextIsCircle(box, moveTo + sizeBox * scale.y, direction)) {
 											return false;
 										}
 									}
@@ -831,26 +831,26 @@ public class MainScript : MonoBehaviour {
 				return false;
 			} else {
 				if (!NextIsBoxGray(box, moveTo, direction)) {
-					if (!NextIsCircleBlue(box, moveTo, direction)) {
+					if (!NextIsCircle(box, moveTo, direction)) {
 						if (CheckAreaCanMove(box, moveTo, direction)) {
 							return true;
 						} else {
 							return false;
 						}
 					} else {
-						if (NextIsCircleBlue(box, moveTo, direction)) {
+						if (NextIsCircle(box, moveTo, direction)) {
 							if (NextIsBoxGray(box, moveTo - sizeBox * scale.y, direction)) {
 								return false;
 							} else {
 								if (!NextIsBoxGray(box, moveTo - sizeBox * scale.y, direction)) {
-									if (!NextIsCircleBlue(box, moveTo - sizeBox * scale.y, direction)) {
+									if (!NextIsCircle(box, moveTo - sizeBox * scale.y, direction)) {
 										if (CheckAreaCanMove(box, moveTo - sizeBox * scale.y, direction)) {
 											return true;
 										} else {
 											return false;
 										}
 									} else {
-										if (NextIsCircleBlue(box, moveTo - sizeBox * scale.y, direction)) {
+										if (NextIsCircle(box, moveTo - sizeBox * scale.y, direction)) {
 											return false;
 										}
 									}
@@ -875,30 +875,30 @@ public class MainScript : MonoBehaviour {
 		int checkWin = 0;
 
 		if (state == 1) {
-			for (int i = 0; i < listCircleBlue.Count; i++) {
-				if ((int)(listPositionWin[0].x - listCircleBlue[i].transform.localPosition.x) == 0) {
+			for (int i = 0; i < listCircle.Count; i++) {
+				if ((int)(listPositionWin[0].x - listCircle[i].transform.localPosition.x) == 0) {
 					// Target positions are stored as world positions at build time, while pieces
 					// are compared by local position, so the board's own local y is added back to
 					// match them.
-					if ((int)(listPositionWin[0].y - (transform.localPosition.y + listCircleBlue[i].transform.localPosition.y)) == 0) {
+					if ((int)(listPositionWin[0].y - (transform.localPosition.y + listCircle[i].transform.localPosition.y)) == 0) {
 						checkWin += 1;
 						break;
 					}
 				}
 			}
 
-			for (int i = 0; i < listCircleBlue.Count; i++) {
-				if ((int)(listPositionWin[1].x - listCircleBlue[i].transform.localPosition.x) == 0) {
-					if ((int)(listPositionWin[1].y - (transform.localPosition.y + listCircleBlue[i].transform.localPosition.y)) == 0) {
+			for (int i = 0; i < listCircle.Count; i++) {
+				if ((int)(listPositionWin[1].x - listCircle[i].transform.localPosition.x) == 0) {
+					if ((int)(listPositionWin[1].y - (transform.localPosition.y + listCircle[i].transform.localPosition.y)) == 0) {
 						checkWin += 1;
 						break;
 					}
 				}
 			}
 
-			for (int i = 0; i < listCircleBlue.Count; i++) {
-				if ((int)(listPositionWin[2].x - listCircleBlue[i].transform.localPosition.x) == 0) {
-					if ((int)(listPositionWin[2].y - (transform.localPosition.y + listCircleBlue[i].transform.localPosition.y)) == 0) {
+			for (int i = 0; i < listCircle.Count; i++) {
+				if ((int)(listPositionWin[2].x - listCircle[i].transform.localPosition.x) == 0) {
+					if ((int)(listPositionWin[2].y - (transform.localPosition.y + listCircle[i].transform.localPosition.y)) == 0) {
 						checkWin += 1;
 						break;
 					}
@@ -909,18 +909,18 @@ public class MainScript : MonoBehaviour {
 				return true;
 			}
 		} else if (state == 2) {
-			for (int i = 0; i < listCircleBlue.Count; i++) {
-				if ((int)(listPositionWin[0].x - listCircleBlue[i].transform.localPosition.x) == 0) {
-					if ((int)(listPositionWin[0].y - (transform.localPosition.y + listCircleBlue[i].transform.localPosition.y)) == 0) {
+			for (int i = 0; i < listCircle.Count; i++) {
+				if ((int)(listPositionWin[0].x - listCircle[i].transform.localPosition.x) == 0) {
+					if ((int)(listPositionWin[0].y - (transform.localPosition.y + listCircle[i].transform.localPosition.y)) == 0) {
 						checkWin += 1;
 						break;
 					}
 				}
 			}
 			
-			for (int i = 0; i < listCircleBlue.Count; i++) {
-				if ((int)(listPositionWin[1].x - listCircleBlue[i].transform.localPosition.x) == 0) {
-					if ((int)(listPositionWin[1].y - (transform.localPosition.y + listCircleBlue[i].transform.localPosition.y)) == 0) {
+			for (int i = 0; i < listCircle.Count; i++) {
+				if ((int)(listPositionWin[1].x - listCircle[i].transform.localPosition.x) == 0) {
+					if ((int)(listPositionWin[1].y - (transform.localPosition.y + listCircle[i].transform.localPosition.y)) == 0) {
 						checkWin += 1;
 						break;
 					}
@@ -937,9 +937,9 @@ public class MainScript : MonoBehaviour {
 				return true;
 			}
 		} else if (state == 3) {	
-			for (int i = 0; i < listCircleBlue.Count; i++) {
-				if ((int)(listPositionWin[0].x - listCircleBlue[i].transform.localPosition.x) == 0) {
-					if ((int)(listPositionWin[0].y - (transform.localPosition.y + listCircleBlue[i].transform.localPosition.y)) == 0) {
+			for (int i = 0; i < listCircle.Count; i++) {
+				if ((int)(listPositionWin[0].x - listCircle[i].transform.localPosition.x) == 0) {
+					if ((int)(listPositionWin[0].y - (transform.localPosition.y + listCircle[i].transform.localPosition.y)) == 0) {
 						checkWin += 1;
 						break;
 					}
@@ -976,7 +976,7 @@ public class MainScript : MonoBehaviour {
 			audio.PlayOneShot(audioComplete);
 		}
 
-		foreach (GameObject circle in listCircleBlue) {
+		foreach (GameObject circle in listCircle) {
 			circle.transform.localScale = new Vector2(3.2f, 3.2f);
 			circle.GetComponent<Animator>().enabled = true;
 		}
@@ -988,7 +988,7 @@ public class MainScript : MonoBehaviour {
 		// Wait before hiding pieces, so the animation started in GameWinner can play first.
 		yield return new WaitForSeconds(0.617f);
 
-		foreach (GameObject circle in listCircleBlue) {
+		foreach (GameObject circle in listCircle) {
 			circle.SetActive(false);
 		}
 
