@@ -178,7 +178,7 @@ public class MainScript : MonoBehaviour {
 								if (CheckCanMove(listCircle[i], moveTo, direction)) {
 									listMove.Add(i);
 								} else {
-									StartCoroutine(DoPunch2(listCircle[i], true));
+									StartCoroutine(DoPunchBlocked(listCircle[i], true));
 								}
 							}
 
@@ -195,7 +195,7 @@ public class MainScript : MonoBehaviour {
 								if (CheckCanMove(listCircle[i], moveTo, direction)) {
 									listMove.Add(i);
 								} else {
-									StartCoroutine(DoPunch2(listCircle[i], true));
+									StartCoroutine(DoPunchBlocked(listCircle[i], true));
 								}
 							}
 
@@ -214,7 +214,7 @@ public class MainScript : MonoBehaviour {
 								if (CheckCanMove(listCircle[i], moveTo, direction)) {
 									listMove.Add(i);
 								} else {
-									StartCoroutine(DoPunch2(listCircle[i], false));
+									StartCoroutine(DoPunchBlocked(listCircle[i], false));
 								}
 							}
 
@@ -231,7 +231,7 @@ public class MainScript : MonoBehaviour {
 								if (CheckCanMove(listCircle[i], moveTo, direction)) {
 									listMove.Add(i);
 								} else {
-									StartCoroutine(DoPunch2(listCircle[i], false));
+									StartCoroutine(DoPunchBlocked(listCircle[i], false));
 								}
 							}
 
@@ -610,7 +610,7 @@ public class MainScript : MonoBehaviour {
 		}
 	}
 
-	public IEnumerator DoPunch2(GameObject box, bool isMoveX) {
+	public IEnumerator DoPunchBlocked(GameObject box, bool isMoveX) {
 		Tween myTween;
 		
 		if (isMoveX) {
