@@ -72,9 +72,7 @@ public class LockScript : MonoBehaviour {
 	}
 
 	public IEnumerator DoMoveBegin() {
-		Tween myTween = 
-			gameObject.transform.DOMoveY (50*scale.y, 0.25f);
-		yield return myTween.WaitForCompletion ();
+		yield return gameObject.transform.DOMoveY (50*scale.y, 0.25f).WaitForCompletion ();
 		// Deactivating only after the tween ends lets the slide be seen.
 		this.gameObject.SetActive (false);
 	}

@@ -567,9 +567,7 @@ public class MainScript : MonoBehaviour {
 	}
 
 	public IEnumerator DoMoveBegin(GameObject box, float moveTo, bool isMoveX) {
-		Tween myTween = box.transform.DOMoveX(moveTo, speedMove);
-		
-		yield return myTween.WaitForCompletion();
+		yield return box.transform.DOMoveX(moveTo, speedMove).WaitForCompletion();
 
 		// DoMoveBegin calls DoPunch too; with listMove empty and stepMove at zero, the count check
 		// passes during the opening slide-in, so CheckWin can run before any swipe.

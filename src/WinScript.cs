@@ -196,18 +196,12 @@ public class WinScript : MonoBehaviour {
 	/// Scales to 1.3 over 0.4 s, then hands off to the shrink back to 1.
 	/// </summary>
 	public IEnumerator AnimZoomOut(GameObject game) {
-		Tween myTween;
-
-		myTween = game.transform.DOScale(new Vector3(1.3f, 1.3f, 1.3f), 0.4f);
-		yield return myTween.WaitForCompletion();
+		yield return game.transform.DOScale(new Vector3(1.3f, 1.3f, 1.3f), 0.4f).WaitForCompletion();
 		StartCoroutine(AnimZoomIn(game));
 	}
 	
 	public IEnumerator AnimZoomIn(GameObject game) {
-		Tween myTween;
-		
-		myTween = game.transform.DOScale(new Vector3(1f, 1f, 1f), 0.4f);
-		yield return myTween.WaitForCompletion();
+		yield return game.transform.DOScale(new Vector3(1f, 1f, 1f), 0.4f).WaitForCompletion();
 		// Offline, the notice shows for one second and then hides.
 		if(shareFBScript.HasConnection()) {
 			shareFBScript.ShareFB();
